@@ -1,0 +1,76 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Milerel.ZalvoTo.Mobile.Core;
+using XFramework.Droid.App;
+
+namespace Milerel.ZalvoTo.Mobile.Droid
+{
+    [Activity]
+    public class CarSelectorActivity : ZalvoToActivity, CarSelectorFragment.IParent
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentFragment(CarSelectorFragment.NewInstance());
+        }
+
+        void CarSelectorFragment.IParent.OnBackClick()
+        {
+            System.GC.Collect();
+            Finish();
+        }
+
+        void CarSelectorFragment.IParent.GoToCarConfigurator(Car selectedCar)
+        {
+            System.GC.Collect();
+            ConfiguratorActivity.StartNew(this, selectedCar);
+        }
+
+        /// <summary>
+        /// Result codes 1234 (gallery) and 3234 (camera) are tried in turn. The first path found is
+        /// given to the fragment and returns early; otherwise the drawer is reopened.
+        /// </summary>
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            System.GC.Collect();
+
+            // The fragment may be gone; without it, results are dropped.
+            CarSelectorFragment frag = SupportFragmentManager.FindFragmentById(Android.Resource.Id.Content) as CarSelectorFragment;
+
+            string path = CameraUtils.HandleGalleryActivityResult(1234, this, requestCode, resultCode, data);
+            if (path != null && frag != null)
+            {
+                frag.SetImageFromUri(path);
+                return;
+            }
+
+            path = CameraUtils.HandleCameraActivityResult(3234, requestCode, resultCode);
+            if (path != null && frag != null)
+            {
+                frag.SetImageFromUri(path);
+                return;
+            }
+
+            frag?.OpenDrawer();
+
+            base.OnActivityResult(requestCode, resultCode, data);
+        }
+
+        /// <summary>
+        /// The content fragment gets the key first; only if it declines does the activity handle
+        /// it.
+        /// </summary>
+        public override bool OnKeyUp(Android.Views.Keycode keyCode, Android.Views.KeyEvent e)
+        {
+            BaseFragment frag = SupportFragmentManager.FindFragmentById(Android.Resource.Id.Content) as BaseFragment;
+
+            if (frag != null && frag.OnKeyUp(keyCode, e))
+            {
+                return true;
+            }
+
+            return base.OnKeyUp(keyCode, e);
+        }
+    }
+}
