@@ -20,7 +20,10 @@ namespace Milerel.ZalvoTo.Mobile.Core
 
         protected HttpClient Client;
 
-        public static string BaseAddress => "https://www.rimstore.example/";
+        /// <summary>
+        /// The ZALVOTO_SERVICE_URL environment setting points the app at another service address.
+        /// </summary>
+        public static string BaseAddress => Environment.GetEnvironmentVariable("ZALVOTO_SERVICE_URL") ?? "https://www.rimstore.example/";
 
         protected BaseClient()
         {
@@ -65,6 +68,12 @@ namespace Milerel.ZalvoTo.Mobile.Core
             where T : class
         {
             return await SendAsync(HttpMethod.Get, relativeUri, jsonData, requireAuthentication);
+        }
+
+        protected virtual Task<HttpResponseMessage> GetAsync<T>(string relativeUri)
+            where T : class
+        {
+            return GetAsync<T>(relativeUri, null, true);
         }
 
         private async Task<HttpResponseMessage> SendAsync<T>(HttpMethod httpMethod, string relativeUri, T jsonData, bool requireAuthentication)

@@ -11,6 +11,8 @@ namespace Milerel.ZalvoTo.Mobile.Core
 		Email,
 		Skype,
 		Address,
-		Fax
+		Fax,
+		Facebook,
+		WhatsApp
 	}
 }
