@@ -39,8 +39,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
             Click += ContactItemView_Click;
 
-            // -1 stays for any type not listed below, and is then passed to SetText and
-            // SetImageResource.
+            // Every contact type has its icon and title below.
             int ic = -1;
             int titleRes = -1;
 
@@ -55,13 +54,21 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                     titleRes = Resource.String.fragment_contacts_item_title_email;
                     break;
                 // Mobile and Telephone share the phone title and differ only in icon.
-                case ContactType.Mobile:
+                case ContactType.MobilePhone:
                     ic = Resource.Drawable.ic_logo_smartphone;
                     titleRes = Resource.String.fragment_contacts_item_title_phone;
                     break;
-                case ContactType.Telephone:
+                case ContactType.Phone:
                     ic = Resource.Drawable.ic_logo_phone;
                     titleRes = Resource.String.fragment_contacts_item_title_phone;
+                    break;
+                case ContactType.Fax:
+                    ic = Resource.Drawable.ic_logo_fax;
+                    titleRes = Resource.String.fragment_contacts_item_title_fax;
+                    break;
+                case ContactType.WebSite:
+                    ic = Resource.Drawable.ic_logo_website;
+                    titleRes = Resource.String.fragment_contacts_item_title_website;
                     break;
                 case ContactType.Skype:
                     ic = Resource.Drawable.ic_logo_skype;
@@ -101,8 +108,8 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                 case ContactType.Email:
                     XFramework.Droid.Utils.ApplicationUtils.Intents.StartEmailClientActivity(ctx, contact.Value, Resource.String.fragment_contacts_default_email, OnError);
                     break;
-                case ContactType.Mobile:
-                case ContactType.Telephone:
+                case ContactType.MobilePhone:
+                case ContactType.Phone:
                     XFramework.Droid.Utils.ApplicationUtils.Intents.StartDialerActivity(ctx, contact.Value, OnError);
                     break;
                 case ContactType.Skype:

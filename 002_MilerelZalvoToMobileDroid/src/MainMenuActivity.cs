@@ -5,7 +5,7 @@ using Android.Content.PM;
 
 namespace Milerel.ZalvoTo.Mobile.Droid
 {
-    [Activity(MainLauncher = true)]
+    [Activity]
     public class MainMenuActivity : ZalvoToActivity, MainMenuFragment.IParent
     {
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
@@ -23,6 +23,11 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         void MainMenuFragment.IParent.OnContactsClick()
         {
             GoToActivity(typeof(ContactsActivity));
+        }
+
+        void MainMenuFragment.IParent.OnCarSelectorClick()
+        {
+            GoToActivity(typeof(CarSelectorActivity));
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ using Object = Java.Lang.Object;
 namespace Milerel.ZalvoTo.Mobile.Droid
 {
     /// <summary>
-    /// Main menu screen. Catalogue and contacts are handed to the hosting IParent; every other
+    /// Main menu screen. Catalogue, contacts and the car selector are handed to the hosting IParent; every other
     /// button opens a URL from the view model in a browser.
     /// </summary>
     public class MainMenuFragment : ZalvoToFragment<MainMenuFragment.IParent, MainMenuViewModel>, SlideShowModule.IGetImagesErrorHandler, INetworkErrorManager, MainMenuViewModel.IViewModelConfig
@@ -26,10 +26,13 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             void OnCatalogClick();
 
             void OnContactsClick();
+
+            void OnCarSelectorClick();
         }
 
         View _btnCatalog;
         View _btnContacts;
+        View _btnCarSelector;
         View _btnConfigurator;
         View _btnGoToWebsite;
         View _btnMakShops;
@@ -75,6 +78,11 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             {
                 ClickAnimation(sender, (s, evt) => Parent.OnContactsClick());
             };
+            _btnCarSelector = res.FindViewById(Resource.Id.btn_car_selector);
+            _btnCarSelector.Click += (sender, e) =>
+            {
+                ClickAnimation(sender, (s, evt) => Parent.OnCarSelectorClick());
+            };
             _btnGoToWebsite = res.FindViewById(Resource.Id.btn_go_to_site);
             _btnGoToWebsite.Click += (sender, e) =>
             {
@@ -101,6 +109,8 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             InitialAnimation(_btnConfigurator, 450);
             _btnContacts.RotationY = 0;
             InitialAnimation(_btnContacts, 600);
+            _btnCarSelector.RotationY = 0;
+            InitialAnimation(_btnCarSelector, 750);
         }
 
         public override void OnStop()
@@ -196,7 +206,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         {
             _ct?.Cancel();
 
-            await ViewModel.GetImagesPaths(this, Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape);
+            await ViewModel.GetImagesPaths(this, Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape, true);
 
             // A fresh source is created only after the await, so OnStop cancels the one in use
             // when the loop starts.

@@ -5,7 +5,7 @@ using Milerel.ZalvoTo.Mobile.Core;
 
 namespace Milerel.ZalvoTo.Mobile.Droid
 {
-    [Activity]
+    [Activity(MainLauncher = true)]
     public class SplashScreenActivity : ZalvoToActivity, SplashScreenFragment.IParent
     {
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
