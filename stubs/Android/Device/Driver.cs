@@ -72,7 +72,8 @@ namespace Device
             switch (w[0])
             {
                 case "click" when w.Length > 2:
-                    var row = (view as ListWindow)?.RowView(int.Parse(w[2]));
+                    int n = int.Parse(w[2]);
+                    var row = view is ListWindow list ? list.RowView(n) : view is ViewGroup g && n < g.ChildCount ? g.GetChildAt(n) : null;
                     if (row == null) return "row " + w[2] + " is not shown";
                     row.PerformClick();
                     return "";

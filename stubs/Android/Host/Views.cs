@@ -178,7 +178,14 @@ namespace Android.Views
             if (Alpha != 1) sb.Append(" alpha=").Append(Alpha.ToString(CultureInfo.InvariantCulture));
             if (Moved) sb.Append(FormattableString.Invariant($" at=({_x:0},{_y:0}) size={Width}x{Height}"));
             sb.Append(State()).Append('\n');
-            if (Visibility != ViewStates.Gone && this is ViewGroup g)
+            if (Visibility != ViewStates.Gone && this is Android.Widget.ListWindow list)
+            {
+                // A row on one line: its views that have an id or a state.
+                for (int i = 0; i < list.ChildCount; i++)
+                    sb.Append(new string(' ', depth * 2 + 2)).Append("row ").Append(list.FirstVisible + i).Append(':')
+                      .Append(string.Join(" |", list.GetChildAt(i).Describe().Split('\n').Select(l => l.Trim()).Where(l => l.Contains(' ')).Select(l => " " + l))).Append('\n');
+            }
+            else if (Visibility != ViewStates.Gone && this is ViewGroup g)
                 foreach (var child in g.Children) sb.Append(child.Describe(depth + 1));
             return sb.ToString();
         }

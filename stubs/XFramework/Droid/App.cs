@@ -27,12 +27,10 @@ namespace XFramework.Droid.App
             _contentViews = new[] { view.FindViewById(contentViewId) };
         }
 
-        /// <summary>The loading and error panels inflated from their layouts over the fragment's view, whose children are the content.</summary>
+        /// <summary>The loading and error panels inflated from their layouts, laid over the fragment's view.</summary>
         protected void InitStates(View view, int loadingLayoutId, string loadingText, int errorLayoutId, string errorText)
         {
             var root = (ViewGroup)view;
-            _contentViews = new View[root.ChildCount];
-            for (int i = 0; i < root.ChildCount; i++) _contentViews[i] = root.GetChildAt(i);
             var inflater = LayoutInflater.From(view.Context);
             _loadingView = inflater.Inflate(loadingLayoutId, root, false);
             _errorView = inflater.Inflate(errorLayoutId, root, false);
