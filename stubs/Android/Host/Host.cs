@@ -40,7 +40,7 @@ namespace Android.Runtime
     /// <summary>The main thread: one loop with a SynchronizationContext, as Android's Looper.</summary>
     public sealed class Looper : SynchronizationContext
     {
-        readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        readonly BlockingCollection<(Action Work, bool Counts)> _queue = new BlockingCollection<(Action, bool)>();
         public Thread Thread { get; }
         public DateTime LastWork { get; private set; } = DateTime.Now;
         public Exception Crash { get; private set; }
@@ -54,19 +54,22 @@ namespace Android.Runtime
         void Loop()
         {
             SetSynchronizationContext(this);
-            foreach (var work in _queue.GetConsumingEnumerable())
+            foreach (var (work, counts) in _queue.GetConsumingEnumerable())
             {
                 try { work(); }
                 catch (Exception e) { Crash = e; Host.Print("crash: " + e); }
-                LastWork = DateTime.Now;
+                if (counts) LastWork = DateTime.Now;
             }
         }
 
         public override void Post(SendOrPostCallback d, object state)
         {
             LastWork = DateTime.Now;
-            _queue.Add(() => d(state));
+            _queue.Add((() => d(state), true));
         }
+
+        /// <summary>A screen frame's work (a list's layout pass) after 16 ms; it does not keep the device busy.</summary>
+        public void PostFrame(Action work) => System.Threading.Tasks.Task.Delay(16).ContinueWith(_ => _queue.Add((work, false)));
 
         public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
 
@@ -76,7 +79,7 @@ namespace Android.Runtime
             if (Thread.CurrentThread == Thread) { work(); return; }
             Exception error = null;
             using var done = new ManualResetEventSlim();
-            _queue.Add(() => { try { work(); } catch (Exception e) { error = e; } finally { done.Set(); } });
+            _queue.Add((() => { try { work(); } catch (Exception e) { error = e; } finally { done.Set(); } }, true));
             done.Wait();
             if (error != null) throw new InvalidOperationException(error.Message, error);
         }

@@ -159,6 +159,17 @@ namespace Android.Views
 
         public bool DispatchTouchEvent(MotionEvent e) => _touchListener?.OnTouch(this, e) ?? false;
 
+        /// <summary>Whether the view is in the window in front or under it: an activity's content or a shown dialog.</summary>
+        public bool IsShown
+        {
+            get
+            {
+                var root = this;
+                while (root.Parent != null) root = root.Parent;
+                return Host.Activities.Any(a => a.Window == root || a.Dialogs.Any(d => d.Window == root));
+            }
+        }
+
         public View FindViewById(int id) => FindViewById<View>(id);
 
         public T FindViewById<T>(int id) where T : View => (T)Find(v => v.Id == id);

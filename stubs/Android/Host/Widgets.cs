@@ -233,13 +233,16 @@ namespace Android.Widget
         /// <summary>Binds the rows from FirstVisible on as the window's children.</summary>
         protected abstract void BindWindow();
 
-        protected async void RequestListLayout()
+        /// <summary>Lays the window out on the next frame, while the list is on a shown window.</summary>
+        protected void RequestListLayout()
         {
             if (_layoutPending) return;
             _layoutPending = true;
-            await Task.Delay(16);
-            _layoutPending = false;
-            LayoutWindow();
+            Host.MainLooper.PostFrame(() =>
+            {
+                _layoutPending = false;
+                if (IsShown) LayoutWindow();
+            });
         }
 
         void LayoutWindow()
