@@ -202,9 +202,11 @@ namespace Android.Runtime
                 foreach (var kind in resource.GetNestedTypes())
                     foreach (var f in kind.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
                     {
+                        // Android's own names as its layouts write them: android:id/button1.
+                        var name = resource == ResourceType ? f.Name : f.Name.ToLowerInvariant();
                         var id = (int)f.GetValue(null);
-                        Ids[(kind.Name, f.Name)] = id;
-                        if (kind.Name != "Styleable") Names.TryAdd(id, (kind.Name, f.Name));
+                        Ids[(kind.Name, name)] = id;
+                        if (kind.Name != "Styleable") Names.TryAdd(id, (kind.Name, name));
                     }
         }
 
