@@ -124,13 +124,8 @@ namespace Android.Support.V4.App
         /// <summary>Runs the fragment up to its view, and on to resumed when its host is.</summary>
         internal void Attach(Fragment fragment, int containerId, ViewGroup container)
         {
-            fragment.Activity = Activity;
-            fragment.ParentFragment = _parent;
             fragment.ContainerId = containerId;
-            _fragments.Add(fragment);
-            fragment.OnCreate(null);
-            var view = fragment.OnCreateView(new LayoutInflater(Activity) { Owner = fragment }, container, null);
-            fragment.View = view;
+            var view = CreateView(fragment, container);
             if (view != null)
             {
                 container.AddView(view);
@@ -143,14 +138,19 @@ namespace Android.Support.V4.App
         internal View AddInflated(Fragment fragment, int id, ViewGroup parent)
         {
             fragment.Id = id;
+            var view = CreateView(fragment, parent);
+            view.Id = id;
+            fragment.OnViewCreated(view, null);
+            return view;
+        }
+
+        View CreateView(Fragment fragment, ViewGroup container)
+        {
             fragment.Activity = Activity;
             fragment.ParentFragment = _parent;
             _fragments.Add(fragment);
             fragment.OnCreate(null);
-            fragment.View = fragment.OnCreateView(new LayoutInflater(Activity) { Owner = fragment }, parent, null);
-            fragment.View.Id = id;
-            fragment.OnViewCreated(fragment.View, null);
-            return fragment.View;
+            return fragment.View = fragment.OnCreateView(new LayoutInflater(Activity) { Owner = fragment }, container, null);
         }
 
         internal void DispatchResume() => _fragments.ToList().ForEach(f => f.Resume());

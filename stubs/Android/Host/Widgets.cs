@@ -259,7 +259,7 @@ namespace Android.Widget
 
         public View RowView(int position) => position >= FirstVisible && position - FirstVisible < Children.Count ? Children[position - FirstVisible] : null;
 
-        protected override string State() => $" rows {FirstVisible}-{FirstVisible + Children.Count - 1} of {ItemCount}";
+        protected override string State() => Children.Count == 0 ? " no rows" : $" rows {FirstVisible}-{FirstVisible + Children.Count - 1} of {ItemCount}";
     }
 
     public abstract class BaseAdapter : Java.Lang.Object
