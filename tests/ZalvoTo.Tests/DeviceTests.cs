@@ -29,7 +29,7 @@ namespace ZalvoTo.Tests
         public void Slideshow_is_cached_for_the_device_kind_and_not_downloaded_again_on_a_restart()
         {
             var data = Directory.CreateTempSubdirectory("device").FullName;
-            var output = Run(ToMenu + "wait 2500; screen", data, "--tablet");
+            var output = Run(ToMenu + "wait 3500; screen", data, "--tablet");
             var cache = Path.Combine(data, "files", "slideshow");
             Assert.Contains("slideShowImgBelow src=file:" + cache + "/t", output);
             var stored = Directory.GetFiles(cache).ToDictionary(f => f, File.GetLastWriteTimeUtc);

@@ -295,8 +295,6 @@ namespace Android.App
         }
 
         public void StartActivityForResult(Intent intent, int requestCode) => Host.StartActivity(intent, this, requestCode);
-
-        public T FindViewById<T>(int id) where T : View => Window.FindViewById<T>(id);
     }
 
     /// <summary>A window over the activity; the device shows and clicks the one in front.</summary>

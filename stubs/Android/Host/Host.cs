@@ -43,7 +43,6 @@ namespace Android.Runtime
         readonly BlockingCollection<(Action Work, bool Counts)> _queue = new BlockingCollection<(Action, bool)>();
         public Thread Thread { get; }
         public DateTime LastWork { get; private set; } = DateTime.Now;
-        public Exception Crash { get; private set; }
 
         public Looper()
         {
@@ -57,7 +56,7 @@ namespace Android.Runtime
             foreach (var (work, counts) in _queue.GetConsumingEnumerable())
             {
                 try { work(); }
-                catch (Exception e) { Crash = e; Host.Print("crash: " + e); }
+                catch (Exception e) { Host.Print("crash: " + e); }
                 if (counts) LastWork = DateTime.Now;
             }
         }
@@ -101,7 +100,6 @@ namespace Android.Runtime
         public static Action<string> Output { get; set; } = Console.WriteLine;
         public static readonly List<Activity> Activities = new List<Activity>();
         public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
-        public static readonly List<string> Log = new List<string>();
         public static Application Application { get; private set; }
         /// <summary>An app outside this one that is in front, started by an intent; null when the app is.</summary>
         public static Intent Outside { get; set; }
@@ -110,7 +108,6 @@ namespace Android.Runtime
 
         public static void Print(string line)
         {
-            lock (Log) Log.Add(line);
             Output?.Invoke(line);
         }
 
