@@ -41,11 +41,11 @@ namespace Device
             return answer;
         }
 
-        /// <summary>Waits until the main thread has had no work for a quarter of a second.</summary>
+        /// <summary>Waits until no HTTP request is under way and the main thread has had no work for a quarter of a second.</summary>
         static void Settle()
         {
             var limit = DateTime.Now.AddSeconds(10);
-            while (DateTime.Now < limit && DateTime.Now - Host.MainLooper.LastWork < TimeSpan.FromMilliseconds(250))
+            while (DateTime.Now < limit && (Host.MainLooper.Requesting || DateTime.Now - Host.MainLooper.LastWork < TimeSpan.FromMilliseconds(250)))
                 Thread.Sleep(50);
         }
 

@@ -46,6 +46,7 @@ namespace Android.Runtime
 
         public Looper()
         {
+            WatchRequests();
             Thread = new Thread(Loop) { IsBackground = true, Name = "main" };
             Thread.Start();
         }
@@ -59,6 +60,30 @@ namespace Android.Runtime
                 catch (Exception e) { Host.Print("crash: " + e); }
                 if (counts) LastWork = DateTime.Now;
             }
+        }
+
+        int _requests;
+
+        /// <summary>HTTP requests under way, counted from System.Net.Http's diagnostic events.</summary>
+        public bool Requesting => _requests > 0;
+
+        void WatchRequests() => System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new Observer<System.Diagnostics.DiagnosticListener>(listener =>
+        {
+            if (listener.Name != "HttpHandlerDiagnosticListener") return;
+            listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+            {
+                if (e.Key.EndsWith("Out.Start")) Interlocked.Increment(ref _requests);
+                if (e.Key.EndsWith("Out.Stop")) { Interlocked.Decrement(ref _requests); LastWork = DateTime.Now; }
+            }));
+        }));
+
+        sealed class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> _next;
+            public Observer(Action<T> next) => _next = next;
+            public void OnNext(T value) => _next(value);
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
         }
 
         public override void Post(SendOrPostCallback d, object state)
