@@ -199,8 +199,6 @@ namespace Android.App
     public class ActivityAttribute : Attribute
     {
         public bool MainLauncher { get; set; }
-        public string Label { get; set; }
-        public string Theme { get; set; }
     }
 
     public enum Result

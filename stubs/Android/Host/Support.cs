@@ -27,7 +27,6 @@ namespace Android.Support.V4.App
         public int Id { get; internal set; }
         internal int ContainerId { get; set; }
         internal bool Resumed { get; set; }
-        public Context Context => Activity;
         public Android.Content.Res.Resources Resources => Activity.Resources;
         public FragmentManager ChildFragmentManager => _childFragmentManager ??= new FragmentManager(Activity, this);
 

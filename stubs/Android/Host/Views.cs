@@ -113,7 +113,6 @@ namespace Android.Views
         public float Alpha { get; set; } = 1;
         public float RotationX { get; set; }
         public float RotationY { get; set; }
-        public bool Enabled { get; set; } = true;
         public Java.Lang.Object Tag { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         internal bool Moved { get; private set; }
