@@ -95,8 +95,6 @@ namespace Android.Runtime
         /// <summary>A screen frame's work (a list's layout pass) after 16 ms; it does not keep the device busy.</summary>
         public void PostFrame(Action work) => System.Threading.Tasks.Task.Delay(16).ContinueWith(_ => _queue.Add((work, false)));
 
-        public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
-
         /// <summary>Runs work on the main thread and waits for it.</summary>
         public void Run(Action work)
         {
@@ -244,11 +242,11 @@ namespace Android.Runtime
             return Names.TryGetValue(id, out var n) ? n : (null, null);
         }
 
-        /// <summary>A "@kind/name" reference as its id: "@+id/x", "@string/x", "@drawable/x", "@android:id/x".</summary>
+        /// <summary>A layout's "@kind/name" reference as its id: "@+id/x", "@string/x", "@drawable/x", "@android:id/x".</summary>
         public static int Reference(string value)
         {
             var parts = value.TrimStart('@', '+').Replace("android:", "").Split('/');
-            var kind = parts[0] switch { "id" => "Id", "string" => "String", "drawable" => "Drawable", "layout" => "Layout", "style" => "Style", _ => parts[0] };
+            var kind = parts[0] switch { "id" => "Id", "string" => "String", "drawable" => "Drawable", _ => parts[0] };
             return ResourceId(kind, parts[1]);
         }
 

@@ -5,11 +5,8 @@ using System.IO;
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
+    public class Object
     {
-        public virtual void Dispose()
-        {
-        }
     }
 }
 

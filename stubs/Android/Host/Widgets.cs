@@ -207,12 +207,11 @@ namespace Android.Widget
     {
         public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public void Check(int id) => Children.OfType<CompoundButton>().FirstOrDefault(b => b.Id == id)?.Let(b => b.Checked = true);
-    }
-
-    static class Extensions
-    {
-        public static void Let<T>(this T value, Action<T> action) => action(value);
+        public void Check(int id)
+        {
+            var button = Children.OfType<CompoundButton>().FirstOrDefault(b => b.Id == id);
+            if (button != null) button.Checked = true;
+        }
     }
 
     /// <summary>
@@ -273,13 +272,11 @@ namespace Android.Widget
         public void NotifyDataSetChanged() => Changed?.Invoke();
     }
 
-    public class AdapterView : ListWindow
+    public abstract class AdapterView : ListWindow
     {
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         protected override int VisibleCount => 8;
-        protected override int ItemCount => 0;
-        protected override void BindWindow() { }
 
         public class ItemClickEventArgs : EventArgs
         {
