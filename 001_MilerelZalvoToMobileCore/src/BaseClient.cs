@@ -106,6 +106,11 @@ namespace Milerel.ZalvoTo.Mobile.Core
             {
                 throw new NetworkException(ex);
             }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                // HttpClient reports no connection and timeouts with these, not WebException.
+                throw new NetworkException(new WebException(ex.Message, ex));
+            }
         }
         /// <summary>
         /// Path placeholders are substituted before the query string is appended, so "{id}" tokens

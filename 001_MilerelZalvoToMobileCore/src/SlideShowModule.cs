@@ -97,8 +97,10 @@ namespace Milerel.ZalvoTo.Mobile.Core
 			var localPath = ConvertToLocalPath(pathService, url);
 			fileManager.Delete(localPath);
 
-			var stream = await httpClient.GetStreamAsync(url);
-			await fileManager.WriteAllAsync(stream, localPath);
+			using (var stream = await httpClient.GetStreamAsync(url))
+			{
+				await fileManager.WriteAllAsync(stream, localPath);
+			}
 		}
 	}
 }

@@ -65,7 +65,7 @@ namespace ZalvoTo.Tests
             app.Service.Dispose();
             Assert.Empty(await pager.GetNextPageAsync());
             pager.Reset();
-            await Assert.ThrowsAsync<HttpRequestException>(() => pager.GetNextPageAsync());
+            Assert.True((await Assert.ThrowsAsync<NetworkException>(() => pager.GetNextPageAsync())).IsWebException);
         }
 
         class Configurator : ConfiguratorViewModel.IViewModelConfig, RimDetailsViewModel.IRimDetailsViewModelConfig, SearchCarViewModel.IViewModelConfig, MainMenuViewModel.IViewModelConfig
@@ -109,6 +109,10 @@ namespace ZalvoTo.Tests
             Assert.Equal(new[] { "car Fiat Sedan", "rims" }, view.Calls);
             await vm.GetRims(forceLoad: true);
             Assert.Empty(vm.Rims);
+            Assert.Contains("error state", view.Calls);
+            app.Service.Dispose();
+            view.Calls.Clear();
+            await vm.GetRims(forceLoad: true);
             Assert.Contains("error state", view.Calls);
         }
 
