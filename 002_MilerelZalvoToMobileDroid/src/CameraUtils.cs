@@ -31,9 +31,9 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                 string path = FileChooserUtils.OnActivityResult(ctx, expectedResultCode, requestCode, (int)resultCode, data);
                 string ext = System.IO.Path.GetExtension(path);
                 
-                // The extension match is exact and case-sensitive, so ".JPG" is rejected; a path
-                // with no extension is rejected too.
-                if (AllowedExtensions.All(ex => ex != ext))
+                // The extension match ignores case, so ".JPG" is taken; a path with no extension is
+                // rejected.
+                if (AllowedExtensions.All(ex => !string.Equals(ex, ext, StringComparison.OrdinalIgnoreCase)))
                 {
                     Toasts.UnsupportedFormat(ctx);
                     return null;
@@ -52,11 +52,11 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
         public static void LanchCameraIntent(Activity activity, int requestCode, int permissionRequestCode)
         {
-            // After asking for permission, the method still goes on to create the file and start
-            // the camera without waiting for the reply.
+            // Without the permission it is asked for and the camera waits: the reply relaunches it.
             if (!Source.Utils.PermissionsUtils.HasCameraPermission(activity))
             {
                 Source.Utils.PermissionsUtils.AskCameraPermission(activity, permissionRequestCode);
+                return;
             }
             string dir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures) + "/picFolder/";
             new Java.IO.File(dir).Mkdirs();

@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Runtime;
 using Milerel.ZalvoTo.Mobile.Core;
 using XFramework.Droid.App;
 
@@ -55,6 +56,16 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             frag?.OpenDrawer();
 
             base.OnActivityResult(requestCode, resultCode, data);
+        }
+
+        /// <summary>
+        /// Permissions are asked through the activity, so their reply is handed on to the content
+        /// fragment, which relaunches the camera.
+        /// </summary>
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        {
+            SupportFragmentManager.FindFragmentById(Android.Resource.Id.Content)?.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
         /// <summary>

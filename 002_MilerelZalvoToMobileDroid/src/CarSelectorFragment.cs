@@ -185,8 +185,8 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-            // The camera is relaunched after any permission reply, whether granted or denied.
-            if (requestCode == CameraPermissionIntentRequestCode)
+            // The camera is relaunched once the permission is granted; a denial leaves it closed.
+            if (requestCode == CameraPermissionIntentRequestCode && Source.Utils.PermissionsUtils.HasCameraPermission(Activity))
             {
                 CameraUtils.LanchCameraIntent(Activity, CameraIntentRequestCode, CameraPermissionIntentRequestCode);
             }

@@ -205,13 +205,14 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         async void SetUpSlideShow()
         {
             _ct?.Cancel();
+            // The fresh source is created before the await, so an OnStop or a later resume during
+            // the load cancels this loop before it starts.
+            _ct = new CancellationTokenSource();
+            var token = _ct.Token;
 
             await ViewModel.GetImagesPaths(this, Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape, true);
 
-            // A fresh source is created only after the await, so OnStop cancels the one in use
-            // when the loop starts.
-            _ct = new CancellationTokenSource();
-            StartSlideShow(_ct.Token);
+            StartSlideShow(token);
         }
 
         void OpenBrowser(string url)

@@ -61,10 +61,6 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
         #region Constructor
 
-        /// <summary>
-        /// The code-only constructor passes null attributes, so the label and image fields are
-        /// never looked up and stay null. The getter for Text would then throw.
-        /// </summary>
         public MainMenuTileView(Context context)
             : base(context)
         {
@@ -92,6 +88,9 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             var li = (LayoutInflater)(object)Context.GetSystemService(Context.LayoutInflaterService);
             li.Inflate(Resource.Layout.mainmenutileview, this);
 
+            _lblText = FindViewById<TextView>(Resource.Id.lbl_text);
+            _imgImage = FindViewById<ImageView>(Resource.Id.img_image);
+
             if (attrs != null)
             {
                 Android.Content.Res.TypedArray a = null;
@@ -101,11 +100,6 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                 try
                 {
                     a = Context.ObtainStyledAttributes(attrs, Resource.Styleable.MainMenuTile);
-                    
-                    // The child views are only looked up when attributes are present, so tiles
-                    // inflated from XML are the only ones with working fields.
-                    _lblText = FindViewById<TextView>(Resource.Id.lbl_text);
-                    _imgImage = FindViewById<ImageView>(Resource.Id.img_image);
 
                     if (a.HasValue(Resource.Styleable.MainMenuTile_xf_text))
                     {

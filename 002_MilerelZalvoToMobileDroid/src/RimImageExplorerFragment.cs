@@ -59,8 +59,8 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
             WebView webView = view.FindViewById<WebView>(Resource.Id.web_view);
             // The page is loaded as inline data rather than from a base URL, so the image src must
-            // be an absolute URL.
-            webView.LoadData(htmlText, "text/html", "UTF-8");
+            // be an absolute URL. It goes as base64, since raw data ends at its first '#'.
+            webView.LoadData(Convert.ToBase64String(Encoding.UTF8.GetBytes(htmlText)), "text/html", "base64");
 
             webView.Settings.BuiltInZoomControls = true;
             // Keeps pinch zoom working while hiding the on-screen zoom buttons.

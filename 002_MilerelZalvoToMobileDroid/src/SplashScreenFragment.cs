@@ -28,6 +28,12 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             // Simulate fetching time
             await Task.Delay(1000);
 
+            // Closed or recreated during the wait: the detached fragment moves on to nothing.
+            if (!IsAdded)
+            {
+                return;
+            }
+
             Parent.LaunchNextActivity();
         }
 

@@ -164,6 +164,9 @@ namespace Android.Runtime
         {
             if (intent.Component == null)
             {
+                // As on Android for an app that declares the camera permission: no camera until it is granted.
+                if (intent.Action == Android.Provider.MediaStore.ActionImageCapture && !GrantedPermissions.Contains(Android.Manifest.Permission.Camera))
+                    throw new System.Security.SecurityException("Permission Denial: " + intent + " requires android.permission.CAMERA");
                 Print("intent: " + intent + (requestCode >= 0 ? $" (for result {requestCode})" : ""));
                 Outside = intent;
                 if (requestCode >= 0 && from != null) PendingResult = (from, requestCode);

@@ -27,6 +27,7 @@ namespace Android.Support.V4.App
         public int Id { get; internal set; }
         internal int ContainerId { get; set; }
         internal bool Resumed { get; set; }
+        public bool IsAdded { get; internal set; }
         public Android.Content.Res.Resources Resources => Activity.Resources;
         public FragmentManager ChildFragmentManager => _childFragmentManager ??= new FragmentManager(Activity, this);
 
@@ -67,6 +68,7 @@ namespace Android.Support.V4.App
             _childFragmentManager?.DispatchDestroy();
             OnDestroyView();
             OnDestroy();
+            IsAdded = false;
             View?.Parent?.RemoveView(View);
         }
     }
@@ -147,6 +149,7 @@ namespace Android.Support.V4.App
         {
             fragment.Activity = Activity;
             fragment.ParentFragment = _parent;
+            fragment.IsAdded = true;
             _fragments.Add(fragment);
             fragment.OnCreate(null);
             return fragment.View = fragment.OnCreateView(new LayoutInflater(Activity) { Owner = fragment }, container, null);
@@ -205,12 +208,15 @@ namespace Android.Support.V4.App
 
     public static class ActivityCompat
     {
-        /// <summary>The device grants what is asked and tells the activity, as a user who taps Allow.</summary>
+        /// <summary>The device asks; a user who taps Allow answers later, and the activity is told.</summary>
         public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode)
         {
             Host.Print("permission asked: " + string.Join(", ", permissions) + " (allowed)");
-            foreach (var p in permissions) Host.GrantedPermissions.Add(p);
-            Host.MainLooper.Post(_ => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()), null);
+            Host.MainLooper.Post(_ =>
+            {
+                foreach (var p in permissions) Host.GrantedPermissions.Add(p);
+                activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray());
+            }, null);
         }
     }
 }

@@ -338,7 +338,9 @@ namespace Android.Webkit
 
         public string Data { get; private set; }
 
-        public void LoadData(string data, string mimeType, string encoding) => Data = data;
+        /// <summary>As Android's data: URL: base64 data is decoded; other data is percent-decoded and ends at a '#'.</summary>
+        public void LoadData(string data, string mimeType, string encoding)
+            => Data = encoding == "base64" ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)) : Uri.UnescapeDataString(data.Split('#')[0]);
 
         protected override string State() => $" data=\"{Data}\"";
     }
