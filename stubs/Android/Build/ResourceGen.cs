@@ -14,7 +14,7 @@ using Microsoft.Build.Utilities;
 public class ResourceGen : Task
 {
     [Required] public string DesignerFile { get; set; }
-    [Required] public string Designer2File { get; set; }
+    [Required] public string StyleableDesignerFile { get; set; }
     [Required] public string OutputFile { get; set; }
     [Required] public string Namespace { get; set; }
     public string ResourcesDir { get; set; }
@@ -31,8 +31,8 @@ public class ResourceGen : Task
     public override bool Execute()
     {
         var designer = File.ReadAllText(DesignerFile);
-        var designer2 = File.ReadAllText(Designer2File);
-        var arrays = Regex.Matches(designer2, @"(\w+) = new int\[\] \{([^}]*)\}").Cast<Match>()
+        var styleableDesigner = File.ReadAllText(StyleableDesignerFile);
+        var arrays = Regex.Matches(styleableDesigner, @"(\w+) = new int\[\] \{([^}]*)\}").Cast<Match>()
             .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value.Split(',').Select(v => int.Parse(v.Trim())).ToArray());
         var side = LibraryFields ? @"XFramework\.Droid\.Resource" : @"global::Milerel\.ZalvoTo\.Mobile\.Droid\.Resource";
         var names = TypeIds.Keys.Concat(new[] { "Styleable" }).ToDictionary(k => k, k => new SortedSet<string>(StringComparer.Ordinal));
@@ -46,7 +46,7 @@ public class ResourceGen : Task
         sb.Append($"namespace {Namespace} {{\n  public partial class Resource {{\n");
         foreach (var kind in names.Keys)
         {
-            if (kind != "Styleable" && Regex.IsMatch(designer2, $@"partial class {kind}\b")) continue;
+            if (kind != "Styleable" && Regex.IsMatch(styleableDesigner, $@"partial class {kind}\b")) continue;
             sb.Append($"    public partial class {kind} {{\n");
             if (kind == "Styleable")
             {
@@ -89,7 +89,7 @@ public class ResourceGen : Task
     /// <summary>
     /// Files give Layout, Drawable and Menu names; "@+id/" gives Id; values give String, Style,
     /// Color, Dimension and the declare-styleable attributes, whose ids come from the arrays that
-    /// Resource.2.Designer.cs fills (attributes sorted by name, as aapt orders them).
+    /// Resource.Styleable.Designer.cs fills (attributes sorted by name, as aapt orders them).
     /// </summary>
     void ReadResources(Dictionary<string, SortedSet<string>> names, Dictionary<string, int[]> arrays, Dictionary<string, int> fixedAttrs)
     {
