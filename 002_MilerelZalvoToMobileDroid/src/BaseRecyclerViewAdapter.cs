@@ -43,8 +43,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
             // This cast relies on OnCreateViewHolder having built every holder through
             // ViewHolderFactory.
-            var h = (TViewHolder)holder;
-            BindView(_items[position], h);
+            BindView(_items[position], (TViewHolder)holder);
             // Invoked whenever the last item is bound, including repeat binds, just like the list
             // adapter.
             if (position + 1 == _items.Count && OnBottomListReached != null)

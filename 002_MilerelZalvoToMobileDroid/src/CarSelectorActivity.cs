@@ -29,7 +29,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         }
 
         /// <summary>
-        /// Result codes 1234 (gallery) and 3234 (camera) are tried in turn. The first path found is
+        /// The gallery and camera request codes are tried in turn. The first path found is
         /// given to the fragment and returns early; otherwise the drawer is reopened.
         /// </summary>
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
@@ -39,14 +39,14 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             // The fragment may be gone; without it, results are dropped.
             CarSelectorFragment frag = SupportFragmentManager.FindFragmentById(Android.Resource.Id.Content) as CarSelectorFragment;
 
-            string path = CameraUtils.HandleGalleryActivityResult(1234, this, requestCode, resultCode, data);
+            string path = CameraUtils.HandleGalleryActivityResult(CarSelectorFragment.GalleryIntentRequestCode, this, requestCode, resultCode, data);
             if (path != null && frag != null)
             {
                 frag.SetImageFromUri(path);
                 return;
             }
 
-            path = CameraUtils.HandleCameraActivityResult(3234, requestCode, resultCode);
+            path = CameraUtils.HandleCameraActivityResult(CarSelectorFragment.CameraIntentRequestCode, requestCode, resultCode);
             if (path != null && frag != null)
             {
                 frag.SetImageFromUri(path);

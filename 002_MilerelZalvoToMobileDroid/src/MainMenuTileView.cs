@@ -85,7 +85,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
         protected void Initialize(IAttributeSet attrs)
         {
-            var li = (LayoutInflater)(object)Context.GetSystemService(Context.LayoutInflaterService);
+            var li = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
             li.Inflate(Resource.Layout.mainmenutileview, this);
 
             _lblText = FindViewById<TextView>(Resource.Id.lbl_text);

@@ -31,7 +31,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
         private void Initialize(string text)
         {
-            var li = (LayoutInflater)(object)Context.GetSystemService(Context.LayoutInflaterService);
+            var li = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
             li.Inflate(Resource.Layout.listitem_simple_header, this);
 
             FindViewById<TextView>(Resource.Id.lbl_text).Text = text;

@@ -35,9 +35,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
         private void Initialize(string text, int iconResId)
         {
-            // The double cast through object converts the service object returned by the Java side
-            // into the managed LayoutInflater type.
-            var li = (LayoutInflater)(object)Context.GetSystemService(Context.LayoutInflaterService);
+            var li = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
             li.Inflate(Resource.Layout.listitem_simple, this);
 
             FindViewById<ImageView>(Resource.Id.img_icon).SetImageResource(iconResId);           
