@@ -13,7 +13,7 @@ namespace Milerel.ZalvoTo.Mobile.Core
 		/// <summary>
 		/// Cached slideshow images count as stale after five days.
 		/// </summary>
-		const int ImagesEpxirationDays = 5;
+		const int ImagesExpirationDays = 5;
 
 		public async Task<List<ImageResourceDto>> GetImagePaths(IGetImagesErrorHandler errorHandler, bool useLocal)
 		{
@@ -74,7 +74,7 @@ namespace Milerel.ZalvoTo.Mobile.Core
 		{
 			// MinValue means never synced; otherwise stale after five days, e.g. synced on the 1st
 			// is stale from the 6th.
-			return Settings.SlideshowImagesSyncDate == DateTime.MinValue || Settings.SlideshowImagesSyncDate < DateTime.Now.AddDays(-ImagesEpxirationDays);
+			return Settings.SlideshowImagesSyncDate == DateTime.MinValue || Settings.SlideshowImagesSyncDate < DateTime.Now.AddDays(-ImagesExpirationDays);
 		}
 
 		public void UpdateImagesSyncDate()

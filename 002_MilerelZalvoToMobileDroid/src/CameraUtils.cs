@@ -16,7 +16,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         /// Opens a system chooser for any image type; the result arrives in onActivityResult with
         /// requestCode.
         /// </summary>
-        public static void LanchGalleryIntent(Activity activity, int requestCode)
+        public static void LaunchGalleryIntent(Activity activity, int requestCode)
         {
             Intent intent = new Intent();
             intent.SetType("image/*");
@@ -50,7 +50,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         /// </summary>
         private static string _currentCameraPath;
 
-        public static void LanchCameraIntent(Activity activity, int requestCode, int permissionRequestCode)
+        public static void LaunchCameraIntent(Activity activity, int requestCode, int permissionRequestCode)
         {
             // Without the permission it is asked for and the camera waits: the reply relaunches it.
             if (!Source.Utils.PermissionsUtils.HasCameraPermission(activity))

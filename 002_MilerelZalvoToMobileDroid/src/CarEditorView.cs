@@ -94,10 +94,9 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         }
 
         /// <summary>
-        /// Last known position of whichever rim is being dragged, despite the name; it is used for
-        /// both rims.
+        /// Last known position of whichever rim is being dragged; it is used for both rims.
         /// </summary>
-        PointF StartPTLeft = new PointF();
+        PointF StartPT = new PointF();
         /// <summary>
         /// Touch coordinates at Down, relative to the touched rim view, used as the drag origin.
         /// </summary>
@@ -122,7 +121,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
         protected void Initialize()
         {
-            (Context.GetSystemService("layout_inflater") as LayoutInflater).Inflate(Resource.Layout.car_editor_view_layout, this);
+            (Context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater).Inflate(Resource.Layout.car_editor_view_layout, this);
 
             _lblText = FindViewById<TextView>(Resource.Id.lblText);
 
@@ -175,32 +174,32 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                     // Because the view has moved since Down, GetX is already offset; subtracting
                     // DownPT again keeps the finger at the same point on the rim.
                     var PtMove = new PointF(e.GetX() - DownPT.X, e.GetY() - DownPT.Y);
-                    var leftXPos = StartPTLeft.X + PtMove.X;
+                    var xPos = StartPT.X + PtMove.X;
                     // Position is clamped at zero on the left and top only; the right and bottom
                     // edges are not limited.
-                    if (leftXPos < 0) leftXPos = 0;
+                    if (xPos < 0) xPos = 0;
 
-                    var leftYPos = StartPTLeft.Y + PtMove.Y;
-                    if (leftYPos < 0) leftYPos = 0;
+                    var yPos = StartPT.Y + PtMove.Y;
+                    if (yPos < 0) yPos = 0;
 
                     // Both rims turn half transparent while dragging so the car shows through; Up
                     // restores them.
                     _imgLeftRim.Alpha = .5f;
                     _imgRightRim.Alpha = .5f;
 
-                    v.SetX(leftXPos);
-                    v.SetY(leftYPos);
+                    v.SetX(xPos);
+                    v.SetY(yPos);
 
-                    // Read back from the view rather than from leftXPos so the next move starts
+                    // Read back from the view rather than from xPos so the next move starts
                     // from where the view actually is.
-                    StartPTLeft = new PointF(v.GetX(), v.GetY());
+                    StartPT = new PointF(v.GetX(), v.GetY());
                     break;
 
                 case MotionEventActions.Down:
                     DownPT.X = e.GetX();
                     DownPT.Y = e.GetY();
 
-                    StartPTLeft = new PointF(v.GetX(), v.GetY());
+                    StartPT = new PointF(v.GetX(), v.GetY());
 
                     // Selecting the rim also moves the seek bars to its values, which raises
                     // ProgressChanged and writes the same values back to the rim.

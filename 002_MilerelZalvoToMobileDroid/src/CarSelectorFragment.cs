@@ -76,12 +76,12 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
             v.FindViewById(Resource.Id.btnGallery).Click += (sender, e) =>
             {
-                CameraUtils.LanchGalleryIntent(Activity, GalleryIntentRequestCode);
+                CameraUtils.LaunchGalleryIntent(Activity, GalleryIntentRequestCode);
             };
 
             v.FindViewById(Resource.Id.btnTakePicture).Click += (sender, e) =>
             {
-                CameraUtils.LanchCameraIntent(Activity, CameraIntentRequestCode, CameraPermissionIntentRequestCode);
+                CameraUtils.LaunchCameraIntent(Activity, CameraIntentRequestCode, CameraPermissionIntentRequestCode);
             };
 
             v.FindViewById(Resource.Id.btnSearch).Click += (sender, e) =>
@@ -188,7 +188,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             // The camera is relaunched once the permission is granted; a denial leaves it closed.
             if (requestCode == CameraPermissionIntentRequestCode && Source.Utils.PermissionsUtils.HasCameraPermission(Activity))
             {
-                CameraUtils.LanchCameraIntent(Activity, CameraIntentRequestCode, CameraPermissionIntentRequestCode);
+                CameraUtils.LaunchCameraIntent(Activity, CameraIntentRequestCode, CameraPermissionIntentRequestCode);
             }
         }
 

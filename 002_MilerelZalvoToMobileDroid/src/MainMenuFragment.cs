@@ -33,7 +33,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         View _btnCatalog;
         View _btnContacts;
         View _btnCarSelector;
-        View _btnConfigurator;
+        View _btnSharePhoto;
         View _btnGoToWebsite;
         View _btnMakShops;
         View _btnWebConfigurator;
@@ -68,8 +68,8 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             {
                 ClickAnimation(sender, (s, evt) => OpenBrowser(ViewModel.MakShopsUrl));
             };
-            _btnConfigurator = res.FindViewById(Resource.Id.btn_get_photo);
-            _btnConfigurator.Click += (sender, e) =>
+            _btnSharePhoto = res.FindViewById(Resource.Id.btn_get_photo);
+            _btnSharePhoto.Click += (sender, e) =>
             {
                 ClickAnimation(sender, (s, evt) => OpenBrowser(ViewModel.SharePhotoUrl));
             };
@@ -105,8 +105,8 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             InitialAnimation(_btnCatalog, 150);
             _btnMakShops.RotationY = 0;
             InitialAnimation(_btnMakShops, 300);
-            _btnConfigurator.RotationY = 0;
-            InitialAnimation(_btnConfigurator, 450);
+            _btnSharePhoto.RotationY = 0;
+            InitialAnimation(_btnSharePhoto, 450);
             _btnContacts.RotationY = 0;
             InitialAnimation(_btnContacts, 600);
             _btnCarSelector.RotationY = 0;
@@ -132,7 +132,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         {
             try
             {
-                int cicle = 0;
+                int cycle = 0;
 
                 List<string> slides = ViewModel.ImagesPaths;
 
@@ -144,19 +144,19 @@ namespace Milerel.ZalvoTo.Mobile.Droid
 
                 while (!ct.IsCancellationRequested)
                 {
-                    cicle++;
+                    cycle++;
 
                     // On even cycles _imgAbove fades out to show _imgBelow. _imgAbove is refilled
                     // only after the fade ends, so the swap is never seen.
-                    if (cicle % 2 == 0)
+                    if (cycle % 2 == 0)
                     {
                         ObjectAnimator animAbove = ObjectAnimator.OfFloat(_imgAbove, "alpha", 1, 0);
                         animAbove.AnimationEnd += (sender, e) =>
                         {
-                            // The handler reads cicle when the animation ends, not when it starts.
+                            // The handler reads cycle when the animation ends, not when it starts.
                             // The loop is waiting 6 s by then, so the value is still this cycle's.
-                            // With 3 slides and cicle 2, it loads slides[2].
-                            UiUtils.LoadFitImage(Activity, slides[cicle % slides.Count], _imgAbove);
+                            // With 3 slides and cycle 2, it loads slides[2].
+                            UiUtils.LoadFitImage(Activity, slides[cycle % slides.Count], _imgAbove);
                         };
                         animAbove.SetDuration(2000);
                         animAbove.Start();
@@ -169,7 +169,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                         // Waits for the 2 s fade-in to finish before replacing _imgBelow, which is
                         // hidden only once _imgAbove is fully opaque.
                         await Task.Delay(2000, ct);
-                        UiUtils.LoadFitImage(Activity, slides[cicle % slides.Count], _imgBelow);
+                        UiUtils.LoadFitImage(Activity, slides[cycle % slides.Count], _imgBelow);
                     }
 
                     await Task.Delay(6000, ct);
@@ -184,7 +184,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         /// </summary>
         static void InitialAnimation(Object view, int delay)
         {
-            var anim = ObjectAnimator.OfFloat(view, "rotationX", -90, 0e0f);
+            var anim = ObjectAnimator.OfFloat(view, "rotationX", -90, 0f);
             anim.SetDuration(440);
             anim.StartDelay = delay;
             anim.Start();
@@ -193,9 +193,9 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         /// <summary>
         /// The view argument is not used here; the callback runs at once with null sender and args.
         /// </summary>
-        static void ClickAnimation(object @object, System.EventHandler onAnimationFinisched)
+        static void ClickAnimation(object @object, System.EventHandler onAnimationFinished)
         {
-            onAnimationFinisched(null, null);
+            onAnimationFinished(null, null);
         }
 
         /// <summary>

@@ -19,13 +19,13 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         /// Sends the image URL and name as "url" and "name" extras, which OnCreate reads back under
         /// the same keys. A paint with a null Image would throw here.
         /// </summary>
-        public static void StartNew(Context ctx, Paint product)
+        public static void StartNew(Context ctx, Paint paint)
         {
             var intent = new Intent(ctx, typeof(RimImageExplorerActivity));
 
             Bundle extras = new Bundle();
-            extras.PutString("url", product.Image.Url);
-            extras.PutString("name", product.Name);
+            extras.PutString("url", paint.Image.Url);
+            extras.PutString("name", paint.Name);
             intent.PutExtras(extras);
 
             ctx.StartActivity(intent);

@@ -34,9 +34,9 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                 
                 // Maps 0 to 100 onto 0 to π, so 50 gives sin(π/2) = 1 (full width), and 25 or 75
                 // gives about 0.71 of the height.
-                var angleRadious = value * 3.1415f / 100f;
+                var angleRadians = value * 3.1415f / 100f;
 
-                LayoutParameters.Width = (int)(Math.Sin(angleRadious) * LayoutParameters.Height);
+                LayoutParameters.Width = (int)(Math.Sin(angleRadians) * LayoutParameters.Height);
             }
         }
 
@@ -53,8 +53,8 @@ namespace Milerel.ZalvoTo.Mobile.Droid
                 // 5 gives about 0.025 times.
                 var newHeight = (int) (Math.Pow(value/50f, 1.6f) * InitialDimension);
 
-                var angleRadious = _angleMultiplier * 3.1415f / 100f;
-                var newWidth = (int) (Math.Sin(angleRadious) * newHeight);
+                var angleRadians = _angleMultiplier * 3.1415f / 100f;
+                var newWidth = (int) (Math.Sin(angleRadians) * newHeight);
 
                 // The old centre is taken from the current laid-out size, before the new size
                 // takes effect.

@@ -21,14 +21,14 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         /// and a 20 s connect timeout; this is not thread-safe, so first use should be on one
         /// thread.
         /// </summary>
-        private static Picasso NewPicasso
+        private static Picasso SharedPicasso
         {
             get
             {
                 if (_picasso == null)
                 {
                     var client = new OkHttpClient();
-                    var cache = new Cache(new Java.IO.File(((Context)Application.Context).CacheDir, "http"), 10 * 1024 * 1024);
+                    var cache = new Cache(new Java.IO.File(Application.Context.CacheDir, "http"), 10 * 1024 * 1024);
                     client.SetCache(cache);
                     client.SetConnectTimeout(20, Java.Util.Concurrent.TimeUnit.Seconds);
                     _picasso = new Picasso.Builder(Application.Context)
@@ -47,7 +47,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
             {
                 url = "file:" + url;
             }
-            var req = NewPicasso.Load(url);
+            var req = SharedPicasso.Load(url);
             if (showError)
             {
                 req.Error(Resource.Drawable.error_image);
@@ -60,7 +60,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         {
             // The url is used as given, so local files must already carry the "file:" scheme, as
             // SetImageFromUri adds it.
-            NewPicasso.Load(url)
+            SharedPicasso.Load(url)
                 .Error(Resource.Drawable.error_image)
                 .Fit()
                 .CenterInside()
@@ -72,7 +72,7 @@ namespace Milerel.ZalvoTo.Mobile.Droid
         /// </summary>
         public static void LoadImage(Context ctx, int resourceId, ImageView img, Action finished = null, Action error = null)
         {
-            NewPicasso.Load(resourceId)
+            SharedPicasso.Load(resourceId)
                 .Fit()
                 .CenterInside()
                 .Into(img, finished ?? XFramework.Core.Utils.DelegateUtils.Void, error ?? XFramework.Core.Utils.DelegateUtils.Void);
